@@ -31,9 +31,62 @@ public sealed class Plugin : IDalamudPlugin
 
     private MainWindow MainWindow { get; init; }
 
+    public Plugin()
+    {
+        PluginInterface.Create<Service>();
+        Service.configuration = PluginInterface.GetPluginConfig() as Configuration ?? new Configuration();
+        Service.modTracker = new ActiveModTracker();
+        Service.penumbraApi = new PenumbraIpc(PluginInterface);
+        Service.giantStepsMod = new GiantStepsPermanentMod(PluginInterface);
+        Service.giantStepsMod.EnsureInstalled();
+
+        MainWindow = new MainWindow(this);
+        WindowSystem.AddWindow(MainWindow);
+
+        CommandManager.AddHandler(CommandName, new CommandInfo(OnCommand)
+        {
+            HelpMessage = "Open the window; /adh <scale> scales you or your target; /adh reset removes it."
+        });
+        CommandManager.AddHandler("/bigger", new CommandInfo(OnCommand) { HelpMessage = "Grow the saved size by 0.1 and apply it." });
+        CommandManager.AddHandler("/smaller", new CommandInfo(OnCommand) { HelpMessage = "Shrink the saved size by 0.1 and apply it." });
+
+        PluginInterface.UiBuilder.Draw += WindowSystem.Draw;
+        PluginInterface.UiBuilder.OpenMainUi += ToggleMainUi;
+        Service.clientState.Login += OnLogin;
+        Service.clientState.Logout += OnLogout;
+
+        _ipcSetScale = PluginInterface.GetIpcProvider<float, object>("HeightAdjuster.SetScale");
+        _ipcSetScale.RegisterAction(scale => Service.penumbraApi.ApplyTempMod(0, scale));
+        _ipcResetScale = PluginInterface.GetIpcProvider<object>("HeightAdjuster.ResetScale");
+        _ipcResetScale.RegisterAction(() =>
+        {
+            if (Service.objectTable.LocalPlayer is { } player)
+                Service.penumbraApi.RemoveTempMod(PenumbraIpc.BuildPlayerIdentity(player));
+        });
+    }
+
+    public void Dispose()
+    {
+        _ipcSetScale?.UnregisterAction();
+        _ipcResetScale?.UnregisterAction();
+
+        Service.clientState.Login -= OnLogin;
+        Service.clientState.Logout -= OnLogout;
+        PluginInterface.UiBuilder.Draw -= WindowSystem.Draw;
+        PluginInterface.UiBuilder.OpenMainUi -= ToggleMainUi;
+
+        CommandManager.RemoveHandler(CommandName);
+        CommandManager.RemoveHandler("/bigger");
+        CommandManager.RemoveHandler("/smaller");
+
+        WindowSystem.RemoveAllWindows();
+        MainWindow.Dispose();
+        Service.giantStepsMod.Dispose();
+    }
+
     private void OnLogin()
     {
-        Service.giantStepsMod?.RefreshSelfState(force: true);
+        Service.giantStepsMod?.RefreshSelfState(redraw: true);
     }
 
     private void OnLogout(int type, int code)

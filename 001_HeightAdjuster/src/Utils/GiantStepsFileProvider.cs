@@ -144,7 +144,7 @@ internal static class GiantStepsFileProvider
         "SeekerOfTheSun" => isMale ? "c0701" : "c0801",
         "KeeperOfTheMoon"=> isMale ? "c0701" : "c0801",
         "Hellsguard"     => isMale ? "c0901" : "c1001",
-        "SeaWolf"        => isMale ? "c0901" : "c1001",
+        "Seawolf"        => isMale ? "c0901" : "c1001",
         "Raen"           => isMale ? "c1301" : "c1401",
         "Xaela"          => isMale ? "c1301" : "c1401",
         "Lost"           => isMale ? "c1501" : "c1601",

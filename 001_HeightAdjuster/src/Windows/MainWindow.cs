@@ -87,7 +87,7 @@ public class MainWindow : Window, IDisposable
             Service.configuration.EnableGiantStepsEffects = enableEffects;
             Service.configuration.Save();
             if (enableEffects) Service.giantStepsMod?.EnsureInstalled();
-            Service.giantStepsMod?.RefreshSelfState(force: true);
+            Service.giantStepsMod?.RefreshSelfState(redraw: true);
         }
 
         ImGui.Spacing();
