@@ -34,6 +34,9 @@ public sealed class Harness : IDisposable
         return output.ToString()[start..];
     }
 
+    /// <summary>Everything printed since the host started.</summary>
+    public string Output => output.ToString();
+
     public string Config => File.ReadAllText(Session.ConfigFile);
 
     public string Penumbra => Run("penumbra");
