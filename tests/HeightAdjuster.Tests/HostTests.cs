@@ -70,15 +70,13 @@ public class HostTests
         Assert.DoesNotContain("Adjust##0", drawn);
         Assert.DoesNotContain("[Remove All]", drawn);
 
-        // The popup opens on the frame after the click, at the saved size.
-        host.Run("click Adjust##2", "draw");
-        drawn = host.Run("draw");
+        drawn = host.Run("click Adjust##2", "draw");
         Assert.Contains("Cala Moon\n----\n##PopupSlider [slider]: 1.00000", drawn);
         Assert.DoesNotContain("Return to Default", drawn);
 
         drawn = host.Run("set ##PopupInput 3.5", "click Adjust Height", "draw");
         Assert.Contains("Applied scale 3.5 to Cala Moon", drawn);
-        drawn = host.Run("close", "click Adjust##2", "draw", "draw");
+        drawn = host.Run("close", "click Adjust##2", "draw");
         Assert.Contains("Cala Moon  [ACTIVE 3.50000]  [Adjust##2]", drawn);
         Assert.Contains("##PopupInput [input]: 3.50000", drawn);
         Assert.Contains("[Remove All]", drawn);
