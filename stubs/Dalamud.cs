@@ -32,7 +32,6 @@ namespace Dalamud.Game.Text.SeStringHandling
 {
     public sealed class SeString(string text)
     {
-        public string TextValue => text;
         public override string ToString() => text;
     }
 }
