@@ -33,6 +33,7 @@ public sealed class PenumbraServer
     private readonly Dictionary<Guid, Collection> collections = new();
     private readonly Dictionary<int, Guid> sceneAssignments = new();
     private readonly Dictionary<int, Guid> temporaryAssignments = new();
+    private Guid defaultCollection;
     private readonly Dictionary<string, string> mods = new();
     private readonly Queue<string> pendingInstalls = new();
     private readonly SortedDictionary<int, int> redraws = new();
@@ -65,6 +66,13 @@ public sealed class PenumbraServer
         var id = existing != Guid.Empty ? existing : Guid.NewGuid();
         collections.TryAdd(id, new Collection(name, false));
         sceneAssignments[objectIndex] = id;
+    }
+
+    /// <summary>The shared default collection: the effective one of every object with none of its own.</summary>
+    public void AssignDefaultCollection(string name)
+    {
+        defaultCollection = Guid.NewGuid();
+        collections[defaultCollection] = new Collection(name, false);
     }
 
     public void AddMod(string directory, string name) => mods[directory] = name;
@@ -160,6 +168,8 @@ public sealed class PenumbraServer
             return (false, false, (Guid.Empty, string.Empty));
         if (temporaryAssignments.TryGetValue(objectIndex, out var id) || sceneAssignments.TryGetValue(objectIndex, out id))
             return (true, true, (id, collections[id].Name));
+        if (collections.TryGetValue(defaultCollection, out var shared))
+            return (true, false, (defaultCollection, shared.Name));
         return (true, false, (Guid.Empty, "None"));
     }
 
@@ -221,7 +231,7 @@ public sealed class PenumbraServer
         foreach (var (id, collection) in collections)
         {
             var assigned = sceneAssignments.Concat(temporaryAssignments).Where(a => a.Value == id).Select(a => a.Key.ToString());
-            output.WriteLine($"  collection '{collection.Name}' ({(collection.Temporary ? "temporary" : "scene")}), assigned to: {string.Join(", ", assigned.DefaultIfEmpty("none"))}");
+            output.WriteLine($"  collection '{collection.Name}' ({(collection.Temporary ? "temporary" : "scene")}), assigned to: {string.Join(", ", assigned.DefaultIfEmpty(id == defaultCollection ? "default" : "none"))}");
             foreach (var (dir, settings) in collection.Settings)
                 output.WriteLine($"    mod '{dir}': {(settings.Enabled ? "enabled" : "disabled")}, priority {settings.Priority}");
             foreach (var ((tag, priority), mod) in collection.TemporaryMods)

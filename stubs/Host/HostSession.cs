@@ -44,6 +44,8 @@ public sealed class HostSession : IDisposable
             AddPlayer(player);
         foreach (var obj in scene["objects"] ?? new JArray())
             objects.Add(new GameObject((string)obj["name"]!, (ushort)objects.Count, nint.Zero));
+        if ((string?)scene["defaultCollection"] is { } defaultCollection)
+            Penumbra?.AssignDefaultCollection(defaultCollection);
         foreach (var (directory, name) in (JObject?)scene["mods"] ?? new JObject())
             Penumbra?.AddMod(directory, (string)name!);
 

@@ -29,7 +29,7 @@ public class ScalingTests
     {
         using var host = new Harness();
         host.Run("target 1", "/adh 4");
-        Assert.Contains("collection 'HeightAdjuster_Borin Tide' (temporary), assigned to: 1\n    temporary mod 'Height Mod (Fenvoza)' priority 99: 64 Rsp entries (MaxSize=4 x32, MinSize=4 x32)", host.Penumbra);
+        Assert.Contains("collection 'Default' (scene), assigned to: default\n  collection 'HeightAdjuster_Borin Tide' (temporary), assigned to: 1\n    temporary mod 'Height Mod (Fenvoza)' priority 99: 64 Rsp entries (MaxSize=4 x32, MinSize=4 x32)", host.Penumbra);
 
         Assert.Contains("Updated scale 5 for Borin Tide (reused collection)", host.Run("/adh 5"));
         var penumbra = host.Penumbra;

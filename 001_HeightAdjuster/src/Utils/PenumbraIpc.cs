@@ -279,12 +279,12 @@ namespace HeightAdjuster.Utils {
                     Guid collectionId;
                     bool ownsCollection;
 
-                    // Borrow the player's existing effective collection if Penumbra resolved one,
-                    // so their other applied mods stay in place.
+                    // Borrow the player's own individual collection if Penumbra has one set, so
+                    // their other applied mods stay in place.
                     var gcResult = this.getCollectionForObject.Invoke(objectIndex);
-                    // An Empty id counts as unresolved, and a private temporary collection is
-                    // created instead.
-                    if (gcResult.ObjectValid && gcResult.EffectiveCollection.Id != Guid.Empty) {
+                    // Without one, the effective collection is shared with other players (or an
+                    // Empty id), so a private temporary collection is created instead.
+                    if (gcResult.ObjectValid && gcResult.IndividualSet && gcResult.EffectiveCollection.Id != Guid.Empty) {
                         collectionId = gcResult.EffectiveCollection.Id;
                         ownsCollection = false;
                         Plugin.Log.Information($"[HeightAdjuster] Borrowing collection '{gcResult.EffectiveCollection.Name}' for {characterName}");
