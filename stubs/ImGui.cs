@@ -92,18 +92,16 @@ namespace Dalamud.Bindings.ImGui
             => TakeValue($"{label} [slider]", label, ref value, format);
 
         public static bool InputFloat(string label, ref float value, float step, float stepFast, string format)
-        {
-            var edited = TakeValue($"{label} [input]", label, ref value, format);
-            deactivatedAfterEdit = edited;
-            return edited;
-        }
+            => TakeValue($"{label} [input]", label, ref value, format);
 
+        /// <summary>A queued value is a whole edit: the widget changes and is left in the same frame.</summary>
         private static bool TakeValue(string shown, string label, ref float value, string format)
         {
             var taken = QueuedValues.Remove(label, out var queued);
             if (taken)
                 value = queued;
             Emit($"{shown}: {value.ToString("F" + format.TrimStart('%', '.').TrimEnd('f'), CultureInfo.InvariantCulture)}");
+            deactivatedAfterEdit = taken;
             return taken;
         }
 

@@ -233,17 +233,18 @@ public class MainWindow : Window, IDisposable
         // size value.
         size = Service.configuration.size;
         bool sliderChanged = ImGui.SliderFloat("Height Slider", ref size, minSize, 15f, "%.5f");
+        bool sliderDone    = ImGui.IsItemDeactivatedAfterEdit();
         bool inputChanged  = ImGui.InputFloat("Edit Value", ref size, minSize, 0.1f, "%.5f");
 
         if (sliderChanged || inputChanged)
         {
             size = Math.Max(size, minSize);
             Service.configuration.size = size;
-            // Only checks the input box, the last item drawn, so slider drags update the size in
-            // memory without saving until an input edit finishes.
-            if (ImGui.IsItemDeactivatedAfterEdit())
-                Service.configuration.Save();
         }
+        // Saved when an edit of either field finishes, which can be a frame after its last
+        // change; until then the size only changes in memory.
+        if (sliderDone || ImGui.IsItemDeactivatedAfterEdit())
+            Service.configuration.Save();
 
         ImGui.TextDisabled(ScaleToIrlHeight(size));
     }
