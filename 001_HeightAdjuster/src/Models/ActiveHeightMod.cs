@@ -8,7 +8,7 @@ public record ActiveHeightMod(
     string DisplayName,
     Guid TempCollectionId,
     float Scale,
-    int SavedHeight,
+    int? SavedHeight,
     string SubRace,
     bool IsMale,
     bool OwnsCollection);

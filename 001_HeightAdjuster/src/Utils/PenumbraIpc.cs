@@ -234,7 +234,7 @@ namespace HeightAdjuster.Utils {
 
                 // Handle Set Height to Max on Change — for the local player only:
                 // the Glamourer height slider is set to max (100) and the previous value is kept for restoring.
-                var heightBefore = 0; // Saved as the revert value; stays 0 if max-on-change is inactive
+                int? heightBefore = null; // Saved as the revert value; stays null if max-on-change is inactive
                 // Needs the Glamourer state object, so this is skipped when the state came from
                 // game memory.
                 if (gs != null && objectIndex == 0 && Service.configuration.SetHeightToMaxOnChange) {
@@ -338,7 +338,7 @@ namespace HeightAdjuster.Utils {
                     Service.configuration.IsModActive = true;
                     // Gets 0 unless max-on-change replaced the height on this call, so an update
                     // resets it to 0.
-                    Service.configuration.LastHeight = heightBefore;
+                    Service.configuration.LastHeight = heightBefore ?? 0;
                     Service.configuration.Save();
 
                     // Toggle the pre-installed Giant Steps Penumbra mod based on whether self height crosses the threshold.
@@ -383,7 +383,7 @@ namespace HeightAdjuster.Utils {
                 var objectIndex = ResolveObjectIndex(playerIdentity);
 
                 // Restore the original height via Glamourer if the player is nearby
-                if (objectIndex != null && mod.SavedHeight != 0) {
+                if (objectIndex != null && mod.SavedHeight != null) {
                     var (getResult, jsonObj) = this.getState.Invoke(objectIndex.Value);
                     if (getResult == GlamourerApiEc.Success && jsonObj != null) {
                         jsonObj["Customize"]!["Height"]!["Value"] = mod.SavedHeight;
