@@ -39,8 +39,8 @@ namespace HeightAdjuster.Utils {
 
         private IDisposable? _modAddedSub;
         /// <summary>
-        /// True from a successful InstallMod call until the matching ModAdded event arrives; blocks
-        /// a second install and gates OnModAdded.
+        /// True from the InstallMod call, unless it fails, until the matching ModAdded event
+        /// arrives; blocks a second install and gates OnModAdded.
         /// </summary>
         private bool _installPending;
 
@@ -100,6 +100,10 @@ namespace HeightAdjuster.Utils {
                 Install();
             } catch (Exception ex) {
                 Plugin.Log.Error(ex, "[HeightAdjuster] GiantStepsPermanentMod.EnsureInstalled failed");
+                // An install that threw is not pending, and its subscription is released.
+                _installPending = false;
+                _modAddedSub?.Dispose();
+                _modAddedSub = null;
             }
         }
 
@@ -199,21 +203,22 @@ namespace HeightAdjuster.Utils {
                 return;
             }
 
-            // Subscribed before InstallMod is invoked so that a ModAdded event raised during the
-            // call is not missed.
+            // Subscribed, and marked pending, before InstallMod is invoked so that a ModAdded
+            // event raised during the call is not missed.
             _modAddedSub = ModAdded.Subscriber(pluginInterface, OnModAdded);
+            _installPending = true;
 
             var result = installMod.Invoke(pmpPath);
             if (result != PenumbraApiEc.Success) {
                 Plugin.Log.Error($"[HeightAdjuster] InstallMod returned {result} for '{pmpPath}'.");
                 // A rejected install never raises our ModAdded event, so the subscription is
                 // released at once.
+                _installPending = false;
                 _modAddedSub.Dispose();
                 _modAddedSub = null;
                 return;
             }
 
-            _installPending = true;
             Plugin.Log.Information($"[HeightAdjuster] GiantSteps.pmp queued for installation from '{pmpPath}'.");
         }
 
