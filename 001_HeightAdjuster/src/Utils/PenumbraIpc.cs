@@ -125,7 +125,7 @@ namespace HeightAdjuster.Utils {
             foreach (var obj in Service.objectTable) {
                 if (obj is not IPlayerCharacter pc) continue;
                 if (BuildPlayerIdentity(pc) == playerIdentity)
-                    return (int)obj.ObjectIndex;
+                    return obj.ObjectIndex;
             }
             return null;
         }
@@ -217,7 +217,7 @@ namespace HeightAdjuster.Utils {
                     // On Success the state object is expected to be present, which is why the
                     // null-forgiving operator is used.
                     glamourerState = jsonObj!;
-                    gs = (GlamourerState)glamourerState;
+                    gs = glamourerState;
                     if (gs == null) {
                         Plugin.Log.Error($"[HeightAdjuster] Glamourer state was null for {characterName}");
                         return;
