@@ -161,9 +161,9 @@ namespace HeightAdjuster.Utils {
                 if (enabled) {
                     // Runs after a Success result only; the NothingChanged and error cases have
                     // already returned.
-                    var prioUnused = trySetModPriority.Invoke(collection.Id, dir, PermanentModPriority, "");
-                    if (prioUnused is not (PenumbraApiEc.Success or PenumbraApiEc.NothingChanged)) {
-                        Plugin.Log.Error($"[HeightAdjuster] Failed to set GiantSteps mod priority to {PermanentModPriority}: {prioUnused}");
+                    var priorityResult = trySetModPriority.Invoke(collection.Id, dir, PermanentModPriority, "");
+                    if (priorityResult is not (PenumbraApiEc.Success or PenumbraApiEc.NothingChanged)) {
+                        Plugin.Log.Error($"[HeightAdjuster] Failed to set GiantSteps mod priority to {PermanentModPriority}: {priorityResult}");
                     }
                 }
 

@@ -255,16 +255,16 @@ namespace HeightAdjuster.Utils {
 
                 // Other players get MinSize pinned as well; the local player only gets MaxSize.
                 var pinMinSize = objectIndex != 0;
-                var normalizedPath = GenerateRspManipulation(size, pinMinSize);
+                var manipulation = GenerateRspManipulation(size, pinMinSize);
 
                 // Build Giant Step paths only when enabled, above threshold, and for non-self targets.
-                var gsPathDict = (objectIndex != 0 && size >= GiantStepsThreshold && Service.configuration.EnableGiantStepsEffects)
+                var giantStepsPaths = (objectIndex != 0 && size >= GiantStepsThreshold && Service.configuration.EnableGiantStepsEffects)
                     ? GiantStepsFileProvider.BuildFileMap(pluginInterface, subRace, isMale)
                     : new Dictionary<string, string>();
 
                 // If we already have an active mod for this player, just update it
                 if (Service.modTracker.TryGet(playerIdentity, out var existing) && existing != null) {
-                    var updateResult = this.addMod.Invoke(ModTag, existing.TempCollectionId, gsPathDict, normalizedPath, ModPriority);
+                    var updateResult = this.addMod.Invoke(ModTag, existing.TempCollectionId, giantStepsPaths, manipulation, ModPriority);
                     if (updateResult != PenumbraApiEc.Success) {
                         Plugin.Log.Error($"[HeightAdjuster] Failed to update temp mod for {characterName}: {updateResult}");
                         return;
@@ -307,7 +307,7 @@ namespace HeightAdjuster.Utils {
                         Plugin.Log.Information($"[HeightAdjuster] Created new temp collection for {characterName}");
                     }
 
-                    var addResult = this.addMod.Invoke(ModTag, collectionId, gsPathDict, normalizedPath, ModPriority);
+                    var addResult = this.addMod.Invoke(ModTag, collectionId, giantStepsPaths, manipulation, ModPriority);
 
                     if (addResult != PenumbraApiEc.Success) {
                         Plugin.Log.Error($"[HeightAdjuster] Failed to add temp mod for {characterName}: {addResult}");
