@@ -108,14 +108,12 @@ public sealed class Plugin : IDalamudPlugin
         var splitArgs = args.Split(" ");
         // Zero stands for the local player; a selected target replaces it with the target's object
         // index, so every command below acts on the target when one is selected.
-        int currentPlayerId = 0;
-        ushort selectedTargetId;
+        int objectIndex = 0;
 
         var selectedTarget = Service.targetManager.Target;
         if (selectedTarget != null)
         {
-            selectedTargetId = selectedTarget.ObjectIndex;
-            currentPlayerId = selectedTargetId;
+            objectIndex = selectedTarget.ObjectIndex;
         }
 
         // Each step changes the saved size by 0.1 and applies it at once, so repeated commands
@@ -129,7 +127,7 @@ public sealed class Plugin : IDalamudPlugin
                 Service.configuration.size = 0.1f;
 
             Service.configuration.Save();
-            Service.penumbraApi.ApplyTempMod(currentPlayerId, Service.configuration.size);
+            Service.penumbraApi.ApplyTempMod(objectIndex, Service.configuration.size);
             return;
         }
 
@@ -137,7 +135,7 @@ public sealed class Plugin : IDalamudPlugin
         {
             Service.configuration.size += 0.1f;
             Service.configuration.Save();
-            Service.penumbraApi.ApplyTempMod(currentPlayerId, Service.configuration.size);
+            Service.penumbraApi.ApplyTempMod(objectIndex, Service.configuration.size);
             return;
         }
 
@@ -150,16 +148,16 @@ public sealed class Plugin : IDalamudPlugin
                 if (parsedScale < 0.1f)
                     parsedScale = 0.1f;
 
-                Service.penumbraApi.ApplyTempMod(currentPlayerId, parsedScale);
+                Service.penumbraApi.ApplyTempMod(objectIndex, parsedScale);
                 return;
             }
             else if (splitArgs[0] == "reset")
             {
                 // With a target, only that player's overlay is removed, and only if the object is
                 // a player character; with no target, every tracked overlay is removed.
-                if (currentPlayerId != 0 || Service.targetManager.Target != null)
+                if (objectIndex != 0 || Service.targetManager.Target != null)
                 {
-                    if (Service.objectTable[currentPlayerId] is IPlayerCharacter player)
+                    if (Service.objectTable[objectIndex] is IPlayerCharacter player)
                         Service.penumbraApi.RemoveTempMod(PenumbraIpc.BuildPlayerIdentity(player));
                 }
                 else
