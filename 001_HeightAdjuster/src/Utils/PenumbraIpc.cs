@@ -452,8 +452,7 @@ namespace HeightAdjuster.Utils {
 
         // Reads gender and clan from the game's in-memory character structs.
         private static unsafe (bool isMale, string subRace) ReadCustomizeFromGameObject(IPlayerCharacter pc) {
-            // The same Female Midlander default that a zero Sex and Tribe would produce, used
-            // without dereferencing.
+            // A null pointer can't be read, so Female Midlander is assumed without dereferencing.
             if (pc.Address == IntPtr.Zero) {
                 Plugin.Log.Warning("[HeightAdjuster] Character pointer is null, defaulting to Female Midlander");
                 return (false, SubRace.Midlander.ToString());
